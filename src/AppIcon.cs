@@ -296,7 +296,7 @@ namespace UpdateServer
                 };
                 while (true)
                 {
-                    if(projectRoot[1] == ':')
+                    if(Path.IsPathRooted(projectRoot))
                     {
                         ee();
                         AllReady.Set();

@@ -1,0 +1,9 @@
+using System.Windows.Forms;
+
+namespace UpdateServer
+{
+    public class AppsExplorer : Form
+    {
+        public AppsExplorer(string searchKey, string externalProcessMode) { }
+    }
+}

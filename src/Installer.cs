@@ -1,0 +1,10 @@
+using System.Windows.Forms;
+
+namespace UpdateServer
+{
+    public class Installer : Form
+    {
+        public AppIcon app;
+        public Control PackageExplorerForm;
+    }
+}

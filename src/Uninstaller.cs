@@ -1,0 +1,7 @@
+namespace UpdateServer
+{
+    public class Uninstaller
+    {
+        public void Run(string appId, string installationRoot, bool adminMode) { }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Windows.Forms;
+
+namespace UpdateServer
+{
+    public class UpdateCreator : Form
+    {
+        public UpdateCreator(string projectRoot) { }
+    }
+}

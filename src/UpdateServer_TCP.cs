@@ -1,0 +1,7 @@
+namespace UpdateServer
+{
+    public class UpdateServer_TCP
+    {
+        public void Run() { }
+    }
+}
