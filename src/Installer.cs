@@ -59,7 +59,8 @@ namespace UpdateServer
         {
             WizardStep step = steps[current];
             backB.Enabled = current > 0 && step.CanGoBack;
-            nextB.Enabled = step.CanGoToNext;
+            // The last page never calls ChangeGoToNext: Finish is always there.
+            nextB.Enabled = step.CanGoToNext || current == steps.Count - 1;
             nextB.Text = current == steps.Count - 1 ? "Finish" : "Next";
             cancelB.Enabled = step.CanAbort();
         }
