@@ -1,0 +1,59 @@
+using System;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace UpdateServer.Tests
+{
+    public class AppsExplorerTests
+    {
+        static AppIcon[] shownApps(string searchKey)
+        {
+            AppsExplorer explorer = new AppsExplorer(searchKey, "thread");
+            explorer.Show();
+            AppIcon[] apps = explorer.Controls[0].Controls.OfType<AppIcon>().ToArray();
+            DateTime until = DateTime.Now.AddSeconds(10);
+            // Details are filled, then OnDetailsUpdated is raised: give it a moment after the title.
+            while ((apps.Any(a => a.Title == "") || DateTime.Now < until.AddSeconds(-9)) && DateTime.Now < until)
+                Application.DoEvents();
+            return apps.Where(a => a.Visible).ToArray();
+        }
+
+        [Fact]
+        public void PackageRootShowsThatPackageAlone()
+        {
+            string root = TestPackage.Write("expone", 1);
+            Assert.Equal(new[] { root }, shownApps(root).Select(a => a.projectRoot));
+        }
+
+        [Fact]
+        public void FolderShowsThePackagesInItsSubfolders()
+        {
+            string folder = TestPackage.NewFolder();
+            TestPackage.Write("expa", 1, "", Directory.CreateDirectory(Path.Combine(folder, "a")).FullName);
+            TestPackage.Write("expb", 2, "", Directory.CreateDirectory(Path.Combine(folder, "b")).FullName);
+            Directory.CreateDirectory(Path.Combine(folder, "no package"));
+            Assert.Equal(new[] { "expa", "expb" }, shownApps(folder).Select(a => a.AppID).OrderBy(id => id));
+        }
+
+        [Fact]
+        public void WordsPickPackagesOfTheCatalogueByIdOrTitle()
+        {
+            string folder = TestPackage.NewFolder();
+            TestPackage.Write("expred", 1, "", Directory.CreateDirectory(Path.Combine(folder, "a")).FullName);
+            TestPackage.Write("expblue", 1, "", Directory.CreateDirectory(Path.Combine(folder, "b")).FullName);
+            Configuration config = ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap
+                { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile }, ConfigurationUserLevel.None);
+            config.AppSettings.Settings.Remove("PackagesRoot");
+            config.AppSettings.Settings.Add("PackagesRoot", folder);
+            config.Save();
+            ConfigurationManager.RefreshSection("appSettings");
+            Assert.Equal(new[] { "expblue" }, shownApps("BLUE").Select(a => a.AppID));
+            Assert.Equal(new[] { "expred" }, shownApps("expred app").Select(a => a.AppID));
+            Assert.Equal(2, shownApps("").Length);
+            Assert.Empty(shownApps("nothing matches"));
+        }
+    }
+}
