@@ -63,15 +63,15 @@ namespace UpdateServer
             File.WriteAllText(Path.Combine(projectRoot, "PackageUpdates\\" + v + "\\Summary.txt"),
                 "<" + Args.UpdateSize + ">" + size.ToString() + "MB</" + Args.UpdateSize + ">" + Nouns.LineBreak +
                 "<" + Args.PublishedOn + ">" + now + "</" + Args.PublishedOn + ">" + Nouns.LineBreak +
-                "<" + Args.WhatsNew + ">" + whatsNewTB.Text + "</" + Args.WhatsNew + ">" + Nouns.LineBreak +
+                "<" + Args.WhatsNew + ">" + string.Join(Nouns.LineBreak, whatsNewTB.Lines) + "</" + Args.WhatsNew + ">" + Nouns.LineBreak +
                 "<" + Args.ExecutionComs + ">" + string.Join(Nouns.LineBreak, commandsTB.Lines) + "</" + Args.ExecutionComs + ">");
 
             File.WriteAllText(Path.Combine(projectRoot, "PackageUpdates\\Summary.txt"),
                 "<" + Args.AppID + ">" + appIdTB.Text + "</" + Args.AppID + ">" + Nouns.LineBreak +
                 "<" + Args.ApplicationTitle + ">" + titleTB.Text + "</" + Args.ApplicationTitle + ">" + Nouns.LineBreak +
                 "<" + Args.Company + ">" + companyTB.Text + "</" + Args.Company + ">" + Nouns.LineBreak +
-                "<" + Args.About + ">" + aboutTB.Text + "</" + Args.About + ">" + Nouns.LineBreak +
-                "<" + Args.WhatsNew + ">" + whatsNewTB.Text + "</" + Args.WhatsNew + ">" + Nouns.LineBreak +
+                "<" + Args.About + ">" + string.Join(Nouns.LineBreak, aboutTB.Lines) + "</" + Args.About + ">" + Nouns.LineBreak +
+                "<" + Args.WhatsNew + ">" + string.Join(Nouns.LineBreak, whatsNewTB.Lines) + "</" + Args.WhatsNew + ">" + Nouns.LineBreak +
                 "<" + Args.CurrentVersion + ">" + v + "</" + Args.CurrentVersion + ">" + Nouns.LineBreak +
                 "<" + Args.LastUpdated + ">" + now + "</" + Args.LastUpdated + ">" + Nouns.LineBreak +
                 "<" + Args.DefaultExe + ">" + defaultExeTB.Text + "</" + Args.DefaultExe + ">");
