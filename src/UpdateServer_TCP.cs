@@ -52,14 +52,18 @@ namespace UpdateServer
                     {
                         reply = "failed " + ex.Message;
                     }
+                    // Stops listening before the reply, so a client that hears "ok" finds the
+                    // port free for the next server.
                     if (com == "end")
+                    {
                         running = false;
+                        listener.Stop();
+                    }
 
                     socket.Send(new UTF8Encoding().GetBytes(reply.Replace(";", ",")));
                     socket.Shutdown(SocketShutdown.Both);
                 }
             }
-            listener.Stop();
             CommonFunctions.Log(Tag, CommonFunctions.LogType.Info, "Server ended");
         }
 
