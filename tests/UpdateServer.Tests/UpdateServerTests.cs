@@ -14,7 +14,7 @@ namespace UpdateServer.Tests
     {
         const string Coms = "Execute|Default|app.txt";
 
-        static Dictionary<string, string> JobArgs(string type, string appId, string projectRoot, string installationRoot,
+        internal static Dictionary<string, string> JobArgs(string type, string appId, string projectRoot, string installationRoot,
             int curVersion, int latestVersion, string userAccess = Nouns.UserAccess_Single)
         {
             Dictionary<string, string> args = new Dictionary<string, string>
@@ -33,7 +33,7 @@ namespace UpdateServer.Tests
         /// Starts the server, begins the job, polls until it ends or fails, ends the server and
         /// gives the last status.
         /// </summary>
-        static string RunJob(Dictionary<string, string> args)
+        internal static string RunJob(Dictionary<string, string> args)
         {
             Assert.Equal("Ready", AdminInstallerClient.ProcessCom("status", args, true));
             string begin = "begin ";
