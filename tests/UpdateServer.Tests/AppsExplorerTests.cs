@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -41,19 +40,23 @@ namespace UpdateServer.Tests
         [Fact]
         public void WordsPickPackagesOfTheCatalogueByIdOrTitle()
         {
-            string folder = TestPackage.NewFolder();
-            TestPackage.Write("expred", 1, "", Directory.CreateDirectory(Path.Combine(folder, "a")).FullName);
-            TestPackage.Write("expblue", 1, "", Directory.CreateDirectory(Path.Combine(folder, "b")).FullName);
-            Configuration config = ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap
-                { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile }, ConfigurationUserLevel.None);
-            config.AppSettings.Settings.Remove("PackagesRoot");
-            config.AppSettings.Settings.Add("PackagesRoot", folder);
-            config.Save();
-            ConfigurationManager.RefreshSection("appSettings");
-            Assert.Equal(new[] { "expblue" }, shownApps("BLUE").Select(a => a.AppID));
-            Assert.Equal(new[] { "expred" }, shownApps("expred app").Select(a => a.AppID));
-            Assert.Equal(2, shownApps("").Length);
-            Assert.Empty(shownApps("nothing matches"));
+            // The catalogue is PackagesRoot, "." of the startup folder where the setting is missing.
+            string red = Path.Combine(Application.StartupPath, "expred");
+            string blue = Path.Combine(Application.StartupPath, "expblue");
+            try
+            {
+                TestPackage.Write("expred", 1, "", Directory.CreateDirectory(red).FullName);
+                TestPackage.Write("expblue", 1, "", Directory.CreateDirectory(blue).FullName);
+                Assert.Equal(new[] { "expblue" }, shownApps("BLUE").Select(a => a.AppID));
+                Assert.Equal(new[] { "expred" }, shownApps("expred app").Select(a => a.AppID));
+                Assert.Equal(2, shownApps("").Length);
+                Assert.Empty(shownApps("nothing matches"));
+            }
+            finally
+            {
+                Directory.Delete(red, true);
+                Directory.Delete(blue, true);
+            }
         }
     }
 }
