@@ -74,7 +74,7 @@ namespace UpdateServer
                         else
                         {
                             System.Diagnostics.Process P = new System.Diagnostics.Process();
-                            P.StartInfo = new System.Diagnostics.ProcessStartInfo(
+                            P.StartInfo = CommonFunctions.programStartInfo(
                                 Application.ExecutablePath, "mode server");
                             // The runas verb is only honoured with UseShellExecute true. It raises
                             // the server for multi-user installs.

@@ -78,8 +78,7 @@ namespace UpdateServer
                     if (defaultExe != Nouns.Unknown)
                     {
                         Process defaultExeProc = new Process();
-                        defaultExeProc.StartInfo.FileName = Path.Combine(updateRoot, defaultExe);
-                        defaultExeProc.StartInfo.WorkingDirectory = updateRoot;
+                        defaultExeProc.StartInfo = CommonFunctions.programStartInfo(Path.Combine(updateRoot, defaultExe), "", updateRoot);
                         defaultExeProc.Start();
                     }
 
@@ -127,7 +126,7 @@ namespace UpdateServer
                 else
                 {
                     Process p = new Process();
-                    p.StartInfo = new ProcessStartInfo(Application.ExecutablePath, "mode uninstall appid " + AppID + " adminmode " + (InstalledByAdmin ? "true" : "false") + " isntallationroot \"" + updateRoot + "\"");
+                    p.StartInfo = CommonFunctions.programStartInfo(Application.ExecutablePath, "mode uninstall appid " + AppID + " adminmode " + (InstalledByAdmin ? "true" : "false") + " isntallationroot \"" + updateRoot + "\"");
                     if (InstalledByAdmin) p.StartInfo.Verb = "runas";
                     p.StartInfo.UseShellExecute = true;
                     p.Start();

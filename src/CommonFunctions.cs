@@ -86,6 +86,18 @@ namespace UpdateServer
         #endregion
 
         /// <summary>
+        /// The start info of a program. Mono turns the backslashes of a program's path and working
+        /// folder into slashes, and there the folders the location step makes hold backslashes
+        /// (C:\Apps\title), so on Unix an .exe is started as an argument of mono, from this folder.
+        /// </summary>
+        public static ProcessStartInfo programStartInfo(string fileName, string arguments, string workingDirectory = "")
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Unix && fileName.ToLower().EndsWith(".exe"))
+                return new ProcessStartInfo("mono", "\"" + fileName + "\" " + arguments);
+            return new ProcessStartInfo(fileName, arguments) { WorkingDirectory = workingDirectory };
+        }
+
+        /// <summary>
         /// Where no file can be written in the project root, this executable is started again
         /// with the same arguments as an administrator, and this process ends.
         /// </summary>
@@ -101,7 +113,7 @@ namespace UpdateServer
             {
                 Log("checkIfWeCanWrite", LogType.Info, "No write access, restarting as administrator");
                 Process p = new Process();
-                p.StartInfo = new ProcessStartInfo(Application.ExecutablePath,
+                p.StartInfo = programStartInfo(Application.ExecutablePath,
                     string.Join(" ", Environment.GetCommandLineArgs().Skip(1).Select(a => "\"" + a + "\"")));
                 p.StartInfo.Verb = "runas";
                 p.StartInfo.UseShellExecute = true;

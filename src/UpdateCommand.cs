@@ -82,7 +82,7 @@ namespace UpdateServer
             }
             else
             {
-                p.StartInfo = new ProcessStartInfo(FileName, Arguments);
+                p.StartInfo = CommonFunctions.programStartInfo(FileName, Arguments);
                 p.StartInfo.UseShellExecute = true;
             }
             p.Start();
