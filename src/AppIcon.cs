@@ -222,6 +222,7 @@ namespace UpdateServer
                 catch
                 {
                     this.InstallationType = Nouns.InstallationType_Install;
+                    curVersion = 0;
                     installB.ContextMenuStrip = installCMS;
                     installB.Text = "Install";
                     packImageP.Cursor = Cursors.Default;
@@ -295,7 +296,7 @@ namespace UpdateServer
                 };
                 while (true)
                 {
-                    if(Path.IsPathRooted(projectRoot))
+                    if(Path.IsPathRooted(projectRoot) && Parent == null)
                     {
                         ee();
                         AllReady.Set();
@@ -303,6 +304,9 @@ namespace UpdateServer
                     }
                     try
                     {
+                        // Mono runs Invoke on this thread while the control has no handle of its
+                        // own, where .NET throws: the loop waits for the handle either way.
+                        if (!IsHandleCreated) throw new InvalidOperationException();
                         Invoke(ee);
                     }
                     catch

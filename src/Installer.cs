@@ -51,6 +51,9 @@ namespace UpdateServer
             current = index;
             CommonFunctions.Log("Installer", CommonFunctions.LogType.Debug, "Showing step " + steps[index].GetType().Name);
             stepP.Controls.Clear();
+            // A step starts its workers when it is added, and Mono runs their Invoke calls on the
+            // worker itself until the step has a handle: the handle comes first.
+            steps[index].CreateControl();
             stepP.Controls.Add(steps[index]);
             updateButtons();
         }

@@ -42,7 +42,9 @@ namespace UpdateServer.Tests
             try
             {
                 AppIcon app = new AppIcon(root, "thread");
-                pumpUntil(() => app.AppID == appId && app.InstallationType == Nouns.InstallationType_Install);
+                // The details are read on a worker thread; the control is enabled when they are all in.
+                pumpUntil(() => app.Enabled);
+                Assert.Equal(Nouns.InstallationType_Install, app.InstallationType);
 
                 Installer installer = new Installer();
                 installer.app = app;
