@@ -59,27 +59,36 @@ namespace UpdateServer
             }
 
             string now = DateTime.Now.ToString("yyyy-MM-dd");
+            string whatsNew = string.Join(Nouns.LineBreak, whatsNewTB.Lines);
             double size = Math.Round(new FileInfo(zipPath).Length / 1024.0 / 1024.0, 2);
-            File.WriteAllText(Path.Combine(projectRoot, "PackageUpdates\\" + v + "\\Summary.txt"),
-                "<" + Args.UpdateSize + ">" + size.ToString() + "MB</" + Args.UpdateSize + ">" + Nouns.LineBreak +
-                "<" + Args.PublishedOn + ">" + now + "</" + Args.PublishedOn + ">" + Nouns.LineBreak +
-                "<" + Args.WhatsNew + ">" + string.Join(Nouns.LineBreak, whatsNewTB.Lines) + "</" + Args.WhatsNew + ">" + Nouns.LineBreak +
-                "<" + Args.ExecutionComs + ">" + string.Join(Nouns.LineBreak, commandsTB.Lines) + "</" + Args.ExecutionComs + ">");
+            File.WriteAllText(Path.Combine(projectRoot, "PackageUpdates\\" + v + "\\Summary.txt"), string.Join(Nouns.LineBreak,
+                param(Args.UpdateSize, size.ToString() + "MB"),
+                param(Args.PublishedOn, now),
+                param(Args.WhatsNew, whatsNew),
+                param(Args.ExecutionComs, string.Join(Nouns.LineBreak, commandsTB.Lines))));
 
-            File.WriteAllText(Path.Combine(projectRoot, "PackageUpdates\\Summary.txt"),
-                "<" + Args.AppID + ">" + appIdTB.Text + "</" + Args.AppID + ">" + Nouns.LineBreak +
-                "<" + Args.ApplicationTitle + ">" + titleTB.Text + "</" + Args.ApplicationTitle + ">" + Nouns.LineBreak +
-                "<" + Args.Company + ">" + companyTB.Text + "</" + Args.Company + ">" + Nouns.LineBreak +
-                "<" + Args.About + ">" + string.Join(Nouns.LineBreak, aboutTB.Lines) + "</" + Args.About + ">" + Nouns.LineBreak +
-                "<" + Args.WhatsNew + ">" + string.Join(Nouns.LineBreak, whatsNewTB.Lines) + "</" + Args.WhatsNew + ">" + Nouns.LineBreak +
-                "<" + Args.CurrentVersion + ">" + v + "</" + Args.CurrentVersion + ">" + Nouns.LineBreak +
-                "<" + Args.LastUpdated + ">" + now + "</" + Args.LastUpdated + ">" + Nouns.LineBreak +
-                "<" + Args.DefaultExe + ">" + defaultExeTB.Text + "</" + Args.DefaultExe + ">");
+            File.WriteAllText(Path.Combine(projectRoot, "PackageUpdates\\Summary.txt"), string.Join(Nouns.LineBreak,
+                param(Args.AppID, appIdTB.Text),
+                param(Args.ApplicationTitle, titleTB.Text),
+                param(Args.Company, companyTB.Text),
+                param(Args.About, string.Join(Nouns.LineBreak, aboutTB.Lines)),
+                param(Args.WhatsNew, whatsNew),
+                param(Args.CurrentVersion, v.ToString()),
+                param(Args.LastUpdated, now),
+                param(Args.DefaultExe, defaultExeTB.Text)));
 
             if (iconTB.Text != "")
                 File.Copy(iconTB.Text, Path.Combine(projectRoot, "PackageUpdates\\Icon.png"), true);
 
             return v;
+        }
+
+        /// <summary>
+        /// One parameter of a summary, as CommonFunctions.getParamFromSummary reads it.
+        /// </summary>
+        static string param(string key, string value)
+        {
+            return "<" + key + ">" + value + "</" + key + ">";
         }
 
         private void publishB_Click(object sender, EventArgs e)
