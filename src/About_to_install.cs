@@ -52,9 +52,9 @@ namespace UpdateServer
 
                     summaries.Add(uSummary);
 
-                    string size = CommonFunctions.getParamFromSummary(uSummary, Args.UpdateSize, "--");
-                    // The size must look like "12.5MB". The number before "MB" is parsed with the
-                    // current culture.
+                    string size = CommonFunctions.getParamFromSummary(uSummary, Args.UpdateSize, "0MB");
+                    // The size must look like "12.5MB", and a version without one counts as 0MB. The
+                    // number before "MB" is parsed with the current culture.
                     size = size.Substring(0, size.IndexOf("MB"));
                     installationSize += Convert.ToDouble(size);
 

@@ -59,6 +59,7 @@ namespace UpdateServer
             }
             catch
             {
+                cSocket?.Close();
                 if (startServerIfNotResponding)
                 {
                     try
@@ -86,10 +87,11 @@ namespace UpdateServer
                     }
                     catch { }
                 }
-                // Gives a freshly started server time to listen before the next connect.
+                // Gives a freshly started server time to listen before the next connect. The
+                // retries only connect, so a slow server is started once.
                 System.Threading.Thread.Sleep(500);
                 if (retries > 0)
-                    return ProcessCom(com, InputArgs, startServerIfNotResponding, retries - 1);
+                    return ProcessCom(com, InputArgs, false, retries - 1);
                 else
                     return "";
             }
@@ -149,7 +151,10 @@ namespace UpdateServer
                     {
                         if (p.Id != System.Diagnostics.Process.GetCurrentProcess().Id)
                         {
-                            p.Kill();
+                            // An elevated server refuses; the status asked below then finds it
+                            // still busy.
+                            try { p.Kill(); }
+                            catch (System.ComponentModel.Win32Exception) { }
                         }
                     }
                     r = ProcessCom("status", InputArgs, true);
@@ -253,14 +258,18 @@ namespace UpdateServer
                 }
                 else
                 {
-                    // A lowercase "ready" during polling is treated as a failure, and the server
-                    // is told to end.
+                    // A lowercase "ready" during polling is treated as a failure, the server is
+                    // told to end and polling stops.
                     if (status == "ready")
                     {
                         ProcessCom("end", InputArgs);
-                        MessageBox.Show("There was a problem processing this installation which cannot be solved. The process must abort now.");
-                        statusL.Text = "Installtion failed";
-                        ChangeGoToNext(true);
+                        Invoke(new Action(() => {
+                            ((Timer)sender).Enabled = false;
+                            MessageBox.Show("There was a problem processing this installation which cannot be solved. The process must abort now.");
+                            statusL.Text = "Installtion failed";
+                            ChangeGoToNext(true);
+                        }));
+                        return;
                     }
                     string overAllProg = ProcessCom("overall prog", InputArgs);
                     string stepProg = ProcessCom("step prog", InputArgs);
@@ -271,12 +280,14 @@ namespace UpdateServer
 
                             // When status came back "" (server unreachable), the label was set
                             // empty on the previous tick, so the failure is reported one tick
-                            // later.
+                            // later, once, and polling stops.
                             if (statusL.Text == "")
                             {
+                                ((Timer)sender).Enabled = false;
                                 MessageBox.Show("There was a problem processing this installation which cannot be solved. The process must abort now.");
                                 statusL.Text = "Installtion failed";
                                 ChangeGoToNext(true);
+                                return;
                             }
 
                             try

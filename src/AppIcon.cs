@@ -202,10 +202,10 @@ namespace UpdateServer
                         {
                             updateToolStripMenuItem.Enabled = false;
                             installB.Text = "Modify";
-                            string defaultExe = Path.Combine(updateRoot, CommonFunctions.getParamFromSummary(ProjectSummary, Args.DefaultExe, Nouns.Unknown));
+                            string defaultExe = CommonFunctions.getParamFromSummary(ProjectSummary, Args.DefaultExe, Nouns.Unknown);
                             if (defaultExe != Nouns.Unknown)
                             {
-                                if (File.Exists(defaultExe))
+                                if (File.Exists(Path.Combine(updateRoot, defaultExe)))
                                 {
                                     packImageP.Cursor = Cursors.Hand;
                                 }
@@ -227,6 +227,7 @@ namespace UpdateServer
                     installB.Text = "Install";
                     packImageP.Cursor = Cursors.Default;
                 }
+                rk.Close();
             }          
         }
 
@@ -236,6 +237,9 @@ namespace UpdateServer
         }
         private void refreshAll()
         {
+            // Each refresh has its own event, so a wait covers the latest refresh and not an
+            // earlier one that ends first.
+            ManualResetEvent ready = AllReady = new ManualResetEvent(false);
             try
             {
                 this.Enabled = false;
@@ -269,7 +273,8 @@ namespace UpdateServer
                     Company = CommonFunctions.getParamFromSummary(summary, Args.Company, "--");
                     About = CommonFunctions.getParamFromSummary(summary, Args.About, "--");
                     whatsNew = CommonFunctions.getParamFromSummary(summary, Args.WhatsNew, "--");
-                    latestVersion = Convert.ToInt16(CommonFunctions.getParamFromSummary(summary, Args.CurrentVersion, CommonFunctions.getParamFromSummary(summary, Args.Version, "--")));
+                    short version;
+                    latestVersion = short.TryParse(CommonFunctions.getParamFromSummary(summary, Args.CurrentVersion, CommonFunctions.getParamFromSummary(summary, Args.Version, "--")), out version) ? version : -1;
                     LastUpdated = CommonFunctions.getParamFromSummary(summary, Args.LastUpdated, "--");
                     try
                     {
@@ -299,7 +304,7 @@ namespace UpdateServer
                     if(Path.IsPathRooted(projectRoot) && Parent == null)
                     {
                         ee();
-                        AllReady.Set();
+                        ready.Set();
                         return;
                     }
                     try
@@ -309,13 +314,15 @@ namespace UpdateServer
                         if (!IsHandleCreated) throw new InvalidOperationException();
                         Invoke(ee);
                     }
-                    catch
+                    catch (InvalidOperationException)
                     {
                         Thread.Sleep(30);
                         continue;
                     }
+                    // An error inside ee ends this refresh like a finished one.
+                    catch { }
 
-                    AllReady.Set();
+                    ready.Set();
                     return;
                 }
             }).Start();

@@ -62,8 +62,8 @@ namespace UpdateServer
                     cb.Width = listFLP.Width - 10;
                     // The measure width is 15 less than the box, to leave room for the check
                     // glyph. The height is padded by 10, so a measured 40.6 gives 50.
-                    var height = cb.CreateGraphics().MeasureString(WordWrap(cb.Text, cb.Width - 15, cb.CreateGraphics(), cb.Font), cb.Font);
-                    cb.Height = (int)height.Height + 10;
+                    using (Graphics g = cb.CreateGraphics())
+                        cb.Height = (int)g.MeasureString(WordWrap(cb.Text, cb.Width - 15, g, cb.Font), cb.Font).Height + 10;
                     listFLP.Controls.Add(cb);
                 }
             }
@@ -87,8 +87,8 @@ namespace UpdateServer
             foreach (var cb in cbs.Keys)
             {
                 cb.Width = listFLP.Width - 10;
-                var height = cb.CreateGraphics().MeasureString(WordWrap(cb.Text, cb.Width - 15, cb.CreateGraphics(), cb.Font), cb.Font);
-                cb.Height = (int)height.Height + 10;
+                using (Graphics g = cb.CreateGraphics())
+                    cb.Height = (int)g.MeasureString(WordWrap(cb.Text, cb.Width - 15, g, cb.Font), cb.Font).Height + 10;
             }
         }
 
@@ -180,7 +180,7 @@ namespace UpdateServer
                 cbs.ElementAt(i).Key.Font = new Font(cbs.ElementAt(i).Key.Font, FontStyle.Bold);
                 if (cbs.ElementAt(i).Key.Checked)
                     cbs.ElementAt(i).Value.ExecuteUpdate(InputArgs[Args.ProjectRoot], InputArgs[Args.InstallationRoot]);
-                cbs.ElementAt(i).Key.Font = new Font(cbs.ElementAt(i).Key.Font, FontStyle.Strikeout);
+                cbs.ElementAt(i).Key.Font = new Font(cbs.ElementAt(i).Key.Font, FontStyle.Bold | FontStyle.Strikeout);
             }
             weAreDone = true;
             ChangeGoToNext(true);

@@ -142,7 +142,7 @@ namespace UpdateServer
             // rootTB_TextChanged checks it again.
             if (fbd.ShowDialog() == DialogResult.OK)
             {
-                rootTB.Text = fbd.SelectedPath.Trim(new[] { '\\' }) ;
+                rootTB.Text = fbd.SelectedPath;
             }
             
         }
@@ -156,6 +156,8 @@ namespace UpdateServer
             {
                 components.Dispose();
             }
+            if (disposing)
+                fbd.Dispose();
 
            // contributing components are child controls in this class
            // which are disposed by the container class when it is disposed. 

@@ -30,7 +30,8 @@ namespace UpdateServer
 
             byte[] bytes = (byte[])rm.GetObject(name);
 
-            return System.Reflection.Assembly.Load(bytes);
+            // A name with no such resource is left to the runtime.
+            return bytes == null ? null : System.Reflection.Assembly.Load(bytes);
         }
 
 

@@ -13,6 +13,8 @@ namespace UpdateServer
         {
             lastTime = DateTime.Now;
             startTime = DateTime.Now;
+            last = 0;
+            lastAnalysis = double.NaN;
         }
 
         string analysis = "";
@@ -48,7 +50,7 @@ namespace UpdateServer
                 else
                     lastAnalysis = (future * .05) + (lastAnalysis * .95);
                 analysis = "Approximately " +
-                    ((int)lastAnalysis) + " minutes and " + ((int)future * 100 % 60 / 15 * 15) + " seconds remaining";
+                    ((int)lastAnalysis) + " minutes and " + ((int)(lastAnalysis * 60) % 60 / 15 * 15) + " seconds remaining";
             }
             else
                 analysis = "--";

@@ -28,6 +28,17 @@ namespace UpdateServer.Tests
         }
 
         [Fact]
+        public void PackageWithoutVersionIsShownAsVersionMinusOne()
+        {
+            string root = TestPackage.Write("expnover", 1);
+            string summary = Path.Combine(root, "PackageUpdates\\Summary.txt");
+            File.WriteAllText(summary, File.ReadAllText(summary).Replace("<currentversion>1</currentversion>", ""));
+            AppIcon app = shownApps(root).Single();
+            Assert.True(app.Enabled);
+            Assert.Equal(-1, app.latestVersion);
+        }
+
+        [Fact]
         public void FolderShowsThePackagesInItsSubfolders()
         {
             string folder = TestPackage.NewFolder();

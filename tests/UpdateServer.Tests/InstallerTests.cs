@@ -84,6 +84,24 @@ namespace UpdateServer.Tests
         }
 
         [Fact]
+        public void VersionWithoutUpdateSizeCountsAsNoMegabytes()
+        {
+            string root = TestPackage.Write("nosize", 1);
+            string summary = Path.Combine(root, "PackageUpdates\\1\\Summary.txt");
+            File.WriteAllText(summary, File.ReadAllText(summary).Replace("<updatesize>" + 0.5.ToString() + "MB</updatesize>", ""));
+            AppIcon app = new AppIcon(root, "thread");
+            pumpUntil(() => app.Enabled);
+
+            Installer installer = new Installer();
+            installer.app = app;
+            installer.Show();
+            pumpUntil(() => find<Button>(installer, "nextB").Enabled);
+            Assert.StartsWith("Version 1", find<Control>(installer, "whatsNewB").Text);
+            installer.Close();
+            Directory.Delete(root, true);
+        }
+
+        [Fact]
         public void UpdateAndMakePackageHaveTheirSteps()
         {
             Assert.Equal(new[] { typeof(About_to_install), typeof(AdminInstallerClient),
