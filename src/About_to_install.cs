@@ -37,14 +37,14 @@ namespace UpdateServer
                 //getting the project summary
                 string projectSummary = CommonFunctions.getProjectSumamry(InputArgs[Args.ProjectRoot]);
 
-                int curVesrion = Convert.ToInt16(InputArgs[Args.CurrentVersion]);
-                int lastestVersion = Convert.ToInt16(InputArgs[Args.LatestVersion]);
+                int curVersion = Convert.ToInt16(InputArgs[Args.CurrentVersion]);
+                int latestVersion = Convert.ToInt16(InputArgs[Args.LatestVersion]);
 
                 List<string> summaries = new List<string>();
                 double installationSize = 0;
                 // Walks from the newest version down. For example, installed 3 and latest 5 visits
                 // 5, then 4. Nothing runs when installed >= latest.
-                for (int i = lastestVersion; i >= curVesrion + 1; i--)
+                for (int i = latestVersion; i >= curVersion + 1; i--)
                 {
                     string uSummary = CommonFunctions.getUpdateSummary(InputArgs[Args.ProjectRoot], i);
 
@@ -67,7 +67,7 @@ namespace UpdateServer
                             // Invoke waits for the delegate to finish, so it sees the current i.
                             // With installed 2 and latest 6: i=6 gives 0, i=5 gives 25 and i=3
                             // gives 75.
-                            busyPB.Value = (int)(((double)(i - lastestVersion) / (double)(curVesrion - lastestVersion)) * 100.0);
+                            busyPB.Value = (int)(((double)(i - latestVersion) / (curVersion - latestVersion)) * 100.0);
                             whatsNewB.Text += "Version " + i.ToString() + "\r\n";
                             whatsNewB.Text += "Published on: " + CommonFunctions.getParamFromSummary(uSummary, Args.PublishedOn, "--") + "\r\n";
                             whatsNewB.Text += "\r\nRelease Notes:\r\n" + CommonFunctions.getParamFromSummary(uSummary, Args.WhatsNew, "--") + "\r\n";
@@ -76,13 +76,13 @@ namespace UpdateServer
                     }
                     catch { }
                 }
-                if (!(curVesrion < lastestVersion))
+                if (!(curVersion < latestVersion))
                 {
                     Invoke(new Action(() =>
                     {
                         // An installed version of 0 or below means no install data was found, not
                         // that the package is up to date.
-                        if (curVesrion > 0)
+                        if (curVersion > 0)
                             whatsNewB.Text = "It seems like the latest version of this package is already installed";
                         else
                             whatsNewB.Text = "Error: No installation data was found for this installation";

@@ -31,8 +31,8 @@ namespace UpdateServer
             lastTime = DateTime.Now;
 
             int remainingProgress = 100 - progress;
-            double rate = (double)change / dif.TotalSeconds;
-            double future1 = (double)remainingProgress / rate;
+            double rate = change / dif.TotalSeconds;
+            double future1 = remainingProgress / rate;
             double future2 = (DateTime.Now - startTime).TotalSeconds / progress * remainingProgress;
             // Averages the recent-rate and overall-average estimates, then converts to minutes.
             // With 5% done in the last 10 s, 50% remaining, and 100 s elapsed at 50%: (100 + 100)
