@@ -42,7 +42,7 @@ namespace UpdateServer
         }
         public override bool CanGoBack { get { return false; } }
         #endregion
-        #region Death and Rebirth
+        #region Server Communication
         public static string ProcessCom(string com, Dictionary<string, string> InputArgs,
             bool startServerIfNotResponding = false, int retries = 10)
         {
@@ -294,14 +294,14 @@ namespace UpdateServer
                             {
                                 // A reply that is not a number, or falls outside 0..100, makes the
                                 // bar switch to marquee style.
-                                overallProgPB.Value = (int)Convert.ToInt16(overAllProg);
+                                overallProgPB.Value = Convert.ToInt16(overAllProg);
                                 overallProgPB.Style = ProgressBarStyle.Blocks;
                             }
                             catch { overallProgPB.Style = ProgressBarStyle.Marquee; }
 
                             try
                             {
-                                stepProgPB.Value = (int)Convert.ToInt16(stepProg);
+                                stepProgPB.Value = Convert.ToInt16(stepProg);
                                 stepProgPB.Style = ProgressBarStyle.Blocks;
                             }
                             catch { stepProgPB.Style = ProgressBarStyle.Marquee; }

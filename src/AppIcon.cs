@@ -261,7 +261,7 @@ namespace UpdateServer
                 ProjectSummary = summary;
                 Image img = CommonFunctions.getIcon(projectRoot);
 
-                Action ee = () => {
+                Action showDetails = () => {
                     if (ProjectSummary == "")
                         return;
 
@@ -282,7 +282,7 @@ namespace UpdateServer
                         UpdateInstallButtonText();
                         packImageP.BackgroundImage = img;
                         statusPB.Visible = false;
-                        titleCB.Text = Title;
+                        titleL.Text = Title;
                         publisherL.Text = Company;
                         versionL.Text = latestVersion.ToString();
                         lastUpdatedL.Text = LastUpdated;
@@ -303,7 +303,7 @@ namespace UpdateServer
                 {
                     if(Path.IsPathRooted(projectRoot) && Parent == null)
                     {
-                        ee();
+                        showDetails();
                         ready.Set();
                         return;
                     }
@@ -312,14 +312,14 @@ namespace UpdateServer
                         // Mono runs Invoke on this thread while the control has no handle of its
                         // own, where .NET throws: the loop waits for the handle either way.
                         if (!IsHandleCreated) throw new InvalidOperationException();
-                        Invoke(ee);
+                        Invoke(showDetails);
                     }
                     catch (InvalidOperationException)
                     {
                         Thread.Sleep(30);
                         continue;
                     }
-                    // An error inside ee ends this refresh like a finished one.
+                    // An error inside showDetails ends this refresh like a finished one.
                     catch { }
 
                     ready.Set();
