@@ -110,17 +110,17 @@ namespace UpdateServer
             }
 
             var split = Explode(str, splitChars);
-            List<string> ret1 = new List<string>();
-            ret1.Add("");
+            List<string> wrappedLines = new List<string>();
+            wrappedLines.Add("");
             for (int i = 0; i < split.Length; i++)
             {
-                string line = ret1.Last() + split[i];
-                if (g.MeasureString(line, f).Width > width && ret1.Last() != "")
-                    ret1.Add(split[i]);
+                string line = wrappedLines.Last() + split[i];
+                if (g.MeasureString(line, f).Width > width && wrappedLines.Last() != "")
+                    wrappedLines.Add(split[i]);
                 else
-                    ret1[ret1.Count - 1] = line;
+                    wrappedLines[wrappedLines.Count - 1] = line;
             }
-            return string.Join("\n", ret1);
+            return string.Join("\n", wrappedLines);
         }
 
         /// <summary>

@@ -36,15 +36,14 @@ namespace UpdateServer
 
 
         [STAThread]
-        static void Main(string[] _args_)
+        static void Main(string[] args)
         {
-            Main2(_args_);
-            return;
+            Run(args);
         }
-        static void Main2(string[] _args_)
+        static void Run(string[] args)
         {
-            if (_args_ == null)
-                _args_ = new string[] { };
+            if (args == null)
+                args = new string[] { };
             // Must be registered before any type from a bundled library is touched, since those
             // assemblies exist only as embedded resources.
             AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(CurrentDomain_AssemblyResolve);
@@ -56,13 +55,13 @@ namespace UpdateServer
             Dictionary<string, string> _args = new Dictionary<string, string>();
 
             CommonFunctions.Log(functionName, CommonFunctions.LogType.Info, "Logic begins");
-            CommonFunctions.Log(functionName, CommonFunctions.LogType.Trace, "No of Args: " + _args_.Length.ToString());
+            CommonFunctions.Log(functionName, CommonFunctions.LogType.Trace, "No of Args: " + args.Length.ToString());
 
             // Arguments are read as key/value pairs; a trailing unpaired argument is ignored, and
             // a repeated key makes Add throw.
-            for (int i = 0; i + 1 < _args_.Length; i = i + 2)
+            for (int i = 0; i + 1 < args.Length; i = i + 2)
             {
-                _args.Add(_args_[i], _args_[i + 1]);
+                _args.Add(args[i], args[i + 1]);
 
                 CommonFunctions.Log(functionName, CommonFunctions.LogType.Trace, _args.Last().ToString());
             }
@@ -71,14 +70,7 @@ namespace UpdateServer
             // Set after parsing, so any value passed on the command line is always overwritten.
             _args["externalprocessmode"] = "process";
 
-            if (_args_.Length == 0)
-            {
-                _args["projectroot"] = Application.StartupPath;
-            }
-            else
-            {
-                _args["projectroot"] = Application.StartupPath;
-            }
+            _args["projectroot"] = Application.StartupPath;
             
             // An explicit "mode" argument skips name-based detection, including the write check
             // and search key derivation.
@@ -108,13 +100,11 @@ namespace UpdateServer
 
                     if (_args["searchkey"] == Nouns.Unknown)
                     {
-                        string ExeNamePart = exeName;
-
                         // For "install foo", the second word "foo" becomes the search key; extra
                         // words after it are ignored.
-                        if (ExeNamePart.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Length > 1)
+                        if (exeName.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Length > 1)
                         {
-                            _args["searchkey"] = ExeNamePart.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[1].Trim();
+                            _args["searchkey"] = exeName.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[1].Trim();
                         }
                         else
                         {
