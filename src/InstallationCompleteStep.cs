@@ -28,7 +28,7 @@ namespace UpdateServer
         // Components Used:
         private CheckBox openAppCB = new CheckBox();
         private CheckBox readMeCB = new CheckBox();
-        private CheckBox ShortcutsCB = new CheckBox();
+        private CheckBox shortcutsCB = new CheckBox();
 
 
         public InstallationCompleteStep()
@@ -69,8 +69,8 @@ namespace UpdateServer
 
             readMeCB.Font = label7.Font;
             readMeCB.Text = "Open read me";
-            ShortcutsCB.Font = label7.Font;
-            ShortcutsCB.Text = "Create shortcuts";
+            shortcutsCB.Font = label7.Font;
+            shortcutsCB.Text = "Create shortcuts";
             openAppCB.Font = label7.Font;
             openAppCB.Text = "Launch " + InputArgs[Args.ApplicationTitle] + " now";
 
@@ -81,7 +81,7 @@ namespace UpdateServer
                 cbs.Add(readMeCB);
 
             if (updateComs.Find(com => com is MakeShortcutCommand) != null)
-                cbs.Add(ShortcutsCB);
+                cbs.Add(shortcutsCB);
             if (updateComs.FindAll(com => com is ExecuteFileCommand)
                           .Find(com => ((ExecuteFileCommand)com).ExecutionType == ExecuteFileCommand.ExeType.Default) != null)
                 cbs.Add(openAppCB);
@@ -154,7 +154,7 @@ namespace UpdateServer
                     }
                         
                 
-                if (cb == ShortcutsCB)
+                if (cb == shortcutsCB)
                 {
                     if (((CheckBox)cb).Checked)
                     {
